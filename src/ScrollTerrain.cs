@@ -1,0 +1,32 @@
+using UnityEngine;
+using System.Collections;
+
+public class ScrollTerrain : MonoBehaviour {
+	
+	public float scrollSpeedX = 0.1f;
+	public float scrollSpeedY = 0.1f;
+	
+	private Renderer rend;
+	
+	void Start()
+	{
+		rend = GetComponent<Renderer>();
+	}
+
+	void Update ()
+	{
+		// A new coroutine starts every frame. The wait after setting the offset only ends it.
+		StartCoroutine(MoveTile());
+	}
+	
+	IEnumerator MoveTile()
+	{
+		float offsetX = scrollSpeedX;
+		float offsetY = scrollSpeedY;
+		// The offset is set to the same constant every frame, not accumulated. Reading material
+		// gives this renderer its own copy.
+		rend.material.mainTextureOffset = new Vector2(-offsetX, -offsetY);
+		
+		yield return new WaitForSeconds(0.1f);
+	}
+}

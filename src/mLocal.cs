@@ -1,0 +1,25 @@
+using UnityEngine;
+
+using SmartLocalization ;
+
+/// <summary>
+/// Empty behaviour: Start and Update do nothing.
+/// </summary>
+public class mLocal : MonoBehaviour {
+
+
+	// Use this for initialization
+	void Start () {
+
+
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+
+
+	
+	}
+}
