@@ -35,9 +35,13 @@ public class CharacterData : MonoBehaviour
        
     void Awake()
     {
+        Body = transform.FindChild("Body").gameObject;
+        BodyRun = transform.FindChild("Body_Run").gameObject;
     }
         
     public void SetMaterial(Material m)
     {
+        Body.GetComponent<Renderer>().material = m;
+        BodyRun.GetComponent<Renderer>().material = m;
     }
 }

@@ -57,7 +57,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
             return;
         }
 
-        m_Controller.InitiatePurchase(m_Controller.products.all[m_SelectedItemIndex]);
+        m_Controller.InitiatePurchase(m_Controller.products.all[prdIndex]);
         m_PurchaseInProgress = true;
     }
 

@@ -289,9 +289,9 @@ public class PlayData : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Returns true when the stored attendance date equals today's date. Both strings come from the
-	/// same "yyyy/dd/MM" format, so the format must stay identical in SetLastAttendanceDate and
-	/// here.
+	/// Returns true while the stored attendance date differs from today's date. Both strings come
+	/// from the same "yyyy/dd/MM" format, so the format must stay identical in SetLastAttendanceDate
+	/// and here.
 	/// </summary>
 	public static bool IsFirstPlayOnToday(){
 		bool output = false;
@@ -299,13 +299,13 @@ public class PlayData : MonoBehaviour {
 		string lastAttendanceString = GetLastAttendanceDate();
 		string nowDateString = System.DateTime.Now.ToString("yyyy/dd/MM");
 
-		output = lastAttendanceString.Equals(nowDateString);
+		output = !lastAttendanceString.Equals(nowDateString);
 
 		return output;
 	}
 
 	/// <summary>
-	/// Runs only while today's attendance has not been recorded. It adds every character whose
+	/// Runs only once today's attendance has been recorded. It adds every character whose
 	/// attendance requirement is met and that is not yet owned. A reqAttendance of 0 means the
 	/// character does not unlock this way. The list is saved only if something was added, and the
 	/// return value is the number of characters unlocked.
@@ -355,7 +355,7 @@ public class PlayData : MonoBehaviour {
 
 	/// <summary>
 	/// The previous count is saved to AttendanceCountLast before the increment, so callers can
-	/// compare old and new values. Stamping today's date last makes IsFirstPlayOnToday return true
+	/// compare old and new values. Stamping today's date last makes IsFirstPlayOnToday return false
 	/// for the rest of the day.
 	/// </summary>
 	public static void IncreasetAttendanceCount()
@@ -374,7 +374,7 @@ public class PlayData : MonoBehaviour {
 
 	/// <summary>
 	/// Same flow as the attendance check, but it uses reqBestStep against the stored best step. It
-	/// is also gated on today's attendance not yet being recorded.
+	/// is also gated on today's attendance having been recorded.
 	/// </summary>
 	public static int IsHaveNewCharacterByHighScore(ScrollRectSnap ShopScr)
 	{

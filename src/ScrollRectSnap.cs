@@ -60,6 +60,7 @@ public class ScrollRectSnap : MonoBehaviour
 		this.locManager = LanguageManager.Instance;
 
 		this.LoadData();		//데이터 로드
+		this.RefreshChrMaterial();
 	}
 
 	//Refresh coins and other statuses

@@ -286,6 +286,7 @@ public class mStage : MonoBehaviour
         //매일출석 보상 추가
         if (PlayData.IsFirstPlayOnToday()) {
             PlayData.IncreasetAttendanceCount();
+            PlayData.IsHaveNewCharacterByAttendance(ShopController.GetComponent<ScrollRectSnap>());
             PlayData.AddGold(200);
             RefreshCurGoldUI();
 
@@ -691,7 +692,7 @@ public class mStage : MonoBehaviour
     {
 
         StepText.text = step.ToString();
-        UiManager.IncreasCountEfx(StepText.gameObject,0.6f);
+        UiManager.IncreasCountEfx(StepText.gameObject,0.6f,0.6f*1.3f);
 
         // Once step reaches the end of the known keys, the gauge speed-up and the level append are
         // both skipped.
@@ -795,7 +796,8 @@ public class mStage : MonoBehaviour
         Gold += goldValue;
         PlayData.AddGold(goldValue);
         RefreshTotalGoldUI();
-        AudioPlayer.PlayOneShot(AudioPlayer.clip);
+        if (PlayData.GetIsSfxOn())
+            AudioPlayer.PlayOneShot(AudioPlayer.clip);
     }
 
     public void OnGetAlphabet(int alphabet)
