@@ -135,7 +135,9 @@ public static class Program
         if (stage != null)
         {
             string step = stage.StepText.text;
-            mTile tile = Tree().Select(t => t.GetComponent<mTile>()).FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy && t.Step.ToString() == step);
+            Vector3 player = stage.Player.transform.position;
+            mTile tile = Tree().Select(t => t.GetComponent<mTile>()).Where(t => t != null && t.gameObject.activeInHierarchy && t.Step.ToString() == step)
+                .OrderBy(t => Mathf.Abs(t.transform.position.x - player.x) + Mathf.Abs(t.transform.position.z - player.z)).FirstOrDefault();
             Transform turnPlate = tile == null ? null : tile.transform.Find("TurnPlate");
             yield return "world: state " + mStage.GameState + ", step " + step + ", gold " + PlayData.GetGold() + ", cash " + PlayerPrefs.GetInt("money")
                 + ", gauge " + stage.ActionGauge.value + ", music " + (Find<mBGM>().GetComponent<AudioSource>().isPlaying ? "on" : "off")

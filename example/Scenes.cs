@@ -146,9 +146,10 @@ public static class Scenes
         "RRRLLRRRRLLLRRLLLR",
     };
 
-    static GameObject Level(string name, string layout)
+    static GameObject Level(string name, string layout, int index)
     {
         GameObject level = Make(name, null, false);
+        level.transform.position = new Vector3(0f, 0f, 1000f * index);
         var tiles = new GameObject[layout.Length];
         Vector3 at = Vector3.zero;
         for (int i = 0; i < layout.Length; i++)
@@ -212,7 +213,7 @@ public static class Scenes
         GameObject stageObject = Make("Stage");
         stageObject.AddComponent<AudioSource>().clip = new AudioClip { name = "Coin" };
         mStage stage = stageObject.AddComponent<mStage>();
-        var levels = Layouts.Select((layout, i) => Level("Level_Sea_" + i, layout)).ToArray();
+        var levels = Layouts.Select((layout, i) => Level("Level_Sea_" + i, layout, i)).ToArray();
         stage.LevelPrefabs.Add(new mStage.cLevelSources { BackgroundType = mStage.BgType.SEA, Levels = levels });
         stage.LevelDesign.Add(new mStage.cLevelDesign { BackgroundType = mStage.BgType.SEA, Count = 5 });
         GameObject flag = Make("FlagBest", stageObject.transform);

@@ -433,24 +433,22 @@ public class ScrollRectSnap : MonoBehaviour
 		var characterData = this.prefab[minButtonNum].GetComponent<CharacterData>();
 		var chrId = characterData.id;
 
-		// Runs before the gold check, so the normal material is applied whether or not gold
-		// suffices.
-		characterData.SetMaterial(NormalMaterial);			//기본 모드
-
 		var myGold = PlayData.GetGold();
 		var reqPrice = characterData.reqPrice;
 
 		//Sufficient price to buy (구매할 수 있을 정도로 골드가 충분히 있다)
 		if (myGold >= reqPrice)
 		{
+			characterData.SetMaterial(NormalMaterial);			//기본 모드
+
 			//Use gold
 			PlayData.UseGold(reqPrice);
 
-			//Update store and gold text
-			RefreshStatus();
-
 			//Add new character
 			PlayData.AddChrStoreData(chrId);
+
+			//Update store and gold text
+			RefreshStatus();
 
 			//Close
 			PopupBuyCharacter.SendMessage("Close");			//팝업창 닫기

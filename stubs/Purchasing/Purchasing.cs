@@ -139,7 +139,10 @@ namespace UnityEngine.Purchasing
             // Deferred (ask-to-buy) purchases never happen here.
             public void RegisterPurchaseDeferredListener(Action<Product> callback) { }
 
-            public void InitiatePurchase(Product product)
+            // The store answers on the next frame, as a real store answers after its own dialog.
+            public void InitiatePurchase(Product product) => Engine.nextFrame.Add(() => Answer(product));
+
+            private void Answer(Product product)
             {
                 if (PaidPurchasesForTests)
                 {

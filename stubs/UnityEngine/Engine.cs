@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's player loop (the engine can't be had here). Not an engine API: the
 // host (example/) registers scene builders, marks prefab assets, loads scenes and steps frames here.
-// A frame runs pending Starts, Update, Invokes, coroutines, tweens, OnGUI, end-of-frame coroutines,
+// A frame runs the answers of outside services, pending Starts, Update, Invokes, coroutines, tweens, OnGUI, end-of-frame coroutines,
 // then the destroys and the scene load asked for during it. Scripts get their messages by name.
 using System;
 using System.Collections;
@@ -35,6 +35,7 @@ namespace UnityEngine
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Object> pendingDestroy = new List<Object>();
+        internal static readonly List<Action> nextFrame = new List<Action>();
         internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
         static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
@@ -76,6 +77,7 @@ namespace UnityEngine
             coroutines.Clear();
             resources.Clear();
             pendingDestroy.Clear();
+            nextFrame.Clear();
             pendingScene = null;
             SceneName = name;
             loading = true;
@@ -112,6 +114,11 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             Time.frameCount++;
             inFrame = true;
+            foreach (Action answer in nextFrame.ToList())
+            {
+                nextFrame.Remove(answer);
+                answer();
+            }
             foreach (MonoBehaviour b in Live())
             {
                 if (!b.started && b.isOn)

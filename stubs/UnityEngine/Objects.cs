@@ -25,7 +25,7 @@ namespace UnityEngine
         public static bool operator ==(Object a, Object b) => IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !IsNull(o);
-        public override bool Equals(object o) => o is Object u ? this == u : o == null && destroyed;
+        public override bool Equals(object o) => ReferenceEquals(this, o) || o == null && destroyed;
         public override int GetHashCode() => base.GetHashCode();
 
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null);
@@ -60,6 +60,7 @@ namespace UnityEngine
                     Engine.CopyFields(c, (Component)pair.Value, map);
                 }
             }
+            copy.name += "(Clone)";
             place?.Invoke(copy.transform);
             Engine.Refresh(copy);
             return map[original];
