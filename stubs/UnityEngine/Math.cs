@@ -34,13 +34,8 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public Vector3(float x, float y) : this(x, y, 0f)
-        {
-        }
-
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
         public static Vector3 one => new Vector3(1f, 1f, 1f);
-        public static Vector3 up => new Vector3(0f, 1f, 0f);
 
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 
@@ -158,7 +153,6 @@ namespace UnityEngine
 
         public static Color white => new Color(1f, 1f, 1f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f);
-        public static Color red => new Color(1f, 0f, 0f);
 
         public static bool operator ==(Color p, Color q) => p.r == q.r && p.g == q.g && p.b == q.b && p.a == q.a;
         public static bool operator !=(Color p, Color q) => !(p == q);
@@ -220,7 +214,6 @@ namespace UnityEngine
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int i) => Math.Abs(i);
         public static int Max(int a, int b) => Math.Max(a, b);
-        public static float Max(float a, float b) => Math.Max(a, b);
 
         public static float Min(params float[] values)
         {

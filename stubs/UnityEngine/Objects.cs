@@ -392,10 +392,6 @@ namespace UnityEngine
 
         public Transform FindChild(string childName) => Find(childName);
 
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index) => children[index];
-
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public void Translate(float x, float y, float z) => position += rotation * new Vector3(x, y, z);
