@@ -38,7 +38,7 @@ namespace UnityEngine
         internal static readonly List<Action> nextFrame = new List<Action>();
         internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
         static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
-        static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, Type), MethodInfo> methods = new Dictionary<(Type, string, Type), MethodInfo>();
         static readonly Dictionary<Type, FieldInfo[]> fields = new Dictionary<Type, FieldInfo[]>();
         static bool loading;
         internal static bool inFrame;
@@ -299,7 +299,7 @@ namespace UnityEngine
         // The method of that name taking no argument, or one that takes the value given.
         internal static MethodInfo FindMethod(Type type, string name, object value)
         {
-            string key = type.FullName + ":" + name + ":" + value?.GetType().FullName;
+            var key = (type, name, value?.GetType());
             if (!methods.TryGetValue(key, out MethodInfo found))
             {
                 for (Type t = type; t != null && found == null; t = t.BaseType)
