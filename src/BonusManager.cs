@@ -86,5 +86,6 @@ public class BonusManager : MonoBehaviour
         PlayData.AddGold(addPlusBonus);
 
         UIManager.SendMessage("OnCloseBonus");
+        GameOverTotalCoinValueText.SendMessage("DoChangeValueAnimation", PlayData.GetGold());
     }
 }

@@ -232,16 +232,16 @@ public class PlayData : MonoBehaviour {
 	}
 
 	public static void InitLastGiftTime(){
-		EncryptedPlayerPrefs.SetString("LastGiftTime", System.DateTime.Now.ToString());
+		EncryptedPlayerPrefs.SetString("LastGiftTime", System.DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture));
 	}
 	/// <summary>
 	/// Counts down one hour from the stored gift time. For example, 1000 seconds after the stamp
 	/// this returns 2600. The stamp is written with DateTime.Now.ToString() and read back with
-	/// DateTime.Parse, so both use the current culture.
+	/// DateTime.Parse, both in the invariant culture, so a change of language does not break it.
 	/// </summary>
 	public static int GetRemainGiftTimeSeconds(){
 		string lastTimeString = GetLastGiftTime();
-		DateTime lastTime = DateTime.Parse(lastTimeString);
+		DateTime lastTime = DateTime.Parse(lastTimeString, System.Globalization.CultureInfo.InvariantCulture);
 
 		TimeSpan intervalTimeSpan = DateTime.Now - lastTime;
 		return 3600 - (int)intervalTimeSpan.TotalSeconds;
@@ -271,7 +271,7 @@ public class PlayData : MonoBehaviour {
 	}
 
 	public static void SetLastAttendanceDate(){
-		string nowDateString = System.DateTime.Now.ToString("yyyy/dd/MM");
+		string nowDateString = System.DateTime.Now.ToString("yyyy/dd/MM", System.Globalization.CultureInfo.InvariantCulture);
 		EncryptedPlayerPrefs.SetString("LastAttendanceDate", nowDateString);
 	}
 	public static string GetLastAttendanceDate(){
@@ -290,14 +290,14 @@ public class PlayData : MonoBehaviour {
 
 	/// <summary>
 	/// Returns true while the stored attendance date differs from today's date. Both strings come
-	/// from the same "yyyy/dd/MM" format, so the format must stay identical in SetLastAttendanceDate
-	/// and here.
+	/// from the same "yyyy/dd/MM" format in the invariant culture, so the format must stay identical
+	/// in SetLastAttendanceDate and here.
 	/// </summary>
 	public static bool IsFirstPlayOnToday(){
 		bool output = false;
 
 		string lastAttendanceString = GetLastAttendanceDate();
-		string nowDateString = System.DateTime.Now.ToString("yyyy/dd/MM");
+		string nowDateString = System.DateTime.Now.ToString("yyyy/dd/MM", System.Globalization.CultureInfo.InvariantCulture);
 
 		output = !lastAttendanceString.Equals(nowDateString);
 

@@ -486,6 +486,10 @@ public class ScrollRectSnap : MonoBehaviour
 			PlayerPrefs.SetInt(characterData.name, 7);								//유저의 구매한 캐릭터_ 
 			// Only the PlayerPrefs balance changes here; PlayData gold is left alone.
 			PlayerPrefs.SetInt("money", money);										//유저의 골드 = 남은 돈(캐쉬) 
+
+			characterData.SetMaterial(NormalMaterial);
+			PlayData.AddChrStoreData(characterData.id);
+			RefreshStatus();
 		}
 		else
 		{

@@ -21,10 +21,10 @@ public class ScrollTerrain : MonoBehaviour {
 	
 	IEnumerator MoveTile()
 	{
-		float offsetX = scrollSpeedX;
-		float offsetY = scrollSpeedY;
-		// The offset is set to the same constant every frame, not accumulated. Reading material
-		// gives this renderer its own copy.
+		float offsetX = Time.time * scrollSpeedX;
+		float offsetY = Time.time * scrollSpeedY;
+		// The offset grows with time at the scroll speeds. Reading material gives this renderer
+		// its own copy.
 		rend.material.mainTextureOffset = new Vector2(-offsetX, -offsetY);
 		
 		yield return new WaitForSeconds(0.1f);

@@ -131,12 +131,12 @@ public class mStage : MonoBehaviour
     void Start()
     {
         AudioPlayer = GetComponent<AudioSource>();
-        BONUS_PASSED_LAST_GETTING_POSITION  = PlayData.GetBonusPassedLastGettingPosition();
         RefreshTotalGoldUI();
     }
 
     void Awake()
     {
+        BONUS_PASSED_LAST_GETTING_POSITION  = PlayData.GetBonusPassedLastGettingPosition();
         SetBonusCondition();
         SetOnAndOff();
     }
@@ -297,33 +297,32 @@ public class mStage : MonoBehaviour
             popup.Gold = 200;
             PopupManager.SendMessage("AddPopup", popup);
 
-        }
+            int attendanceCount = PlayData.GetAttendanceCount();
+            int attendanceCountLast = PlayData.GetAttendanceCountLast();
+            // A character popup appears for each milestone newly crossed since the last recorded
+            // count. The list must be in ascending order, because the loop stops at the first
+            // milestone not yet reached.
+            int[] cases = new int[] { 3, 7, 15, 30, 60, 90 };
 
-        int attendanceCount = PlayData.GetAttendanceCount();
-        int attendanceCountLast = PlayData.GetAttendanceCountLast();
-        // A character popup appears for each milestone newly crossed since the last recorded
-        // count. The list must be in ascending order, because the loop stops at the first
-        // milestone not yet reached.
-        int[] cases = new int[] { 3, 7, 15, 30, 60, 90 };
+            for (int i = 0; i < cases.GetLength(0); i++) {
+                int item = cases[i];
+                if (attendanceCount >= item) {
 
-        for (int i = 0; i < cases.GetLength(0); i++) {
-            int item = cases[i];
-            if (attendanceCount >= item) {
+                    if (attendanceCountLast < item) {
 
-                if (attendanceCountLast < item) {
-
-                    cPopup popup = new cPopup();
-                    popup.Panel = NewAttendanceCharacterPopup.gameObject;
-                    popup.Manager = PopupManager;
-                    popup.Title = LanguageManager.Instance.GetTextValue("Pop.NewChr");
-                    popup.Title += "\n";
-                    popup.Title += LanguageManager.Instance.GetTextValue("Chr.Req.AttendanceHeader");
-                    popup.Title += item;
-                    popup.Title += LanguageManager.Instance.GetTextValue("Chr.Req.AttendanceFooter");
-                    PopupManager.SendMessage("AddPopup", popup);
+                        popup = new cPopup();
+                        popup.Panel = NewAttendanceCharacterPopup.gameObject;
+                        popup.Manager = PopupManager;
+                        popup.Title = LanguageManager.Instance.GetTextValue("Pop.NewChr");
+                        popup.Title += "\n";
+                        popup.Title += LanguageManager.Instance.GetTextValue("Chr.Req.AttendanceHeader");
+                        popup.Title += item;
+                        popup.Title += LanguageManager.Instance.GetTextValue("Chr.Req.AttendanceFooter");
+                        PopupManager.SendMessage("AddPopup", popup);
+                    }
+                } else {
+                    break;
                 }
-            } else {
-                break;
             }
         }
         MovePlayerSilence(); //시작시 처음 타일로 이동

@@ -1,5 +1,6 @@
 // Jobs 5, 6 and 7: the game-over screen, the hourly gift and the bonus stage; milestones given once.
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -63,7 +64,7 @@ public class GameOverTests : GameTest
     public void TheGiftAfterAnHourGives200GoldOnceAndRestartsTheTimer()
     {
         PlayedToday();
-        PlayerPrefs.SetString("LastGiftTime", DateTime.Now.AddHours(-2).ToString());
+        PlayerPrefs.SetString("LastGiftTime", DateTime.Now.AddHours(-2).ToString(CultureInfo.InvariantCulture));
         Load();
         Click("Play");
         DieAndWaitForGameOver();
@@ -111,6 +112,8 @@ public class GameOverTests : GameTest
 
         Click("CloseBonusResult");
         Assert.Equal(coins, PlayData.GetGold());
+        Wait(0.5f);
+        Assert.Equal(coins.ToString(), Find<BonusManager>().GameOverTotalCoinValueText.text);
         Assert.True(Shown("PanelGameOver"));
         Assert.False(Shown("PanelBonusStage"));
         Assert.Contains("letters: ·····", Screen);

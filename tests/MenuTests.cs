@@ -86,7 +86,15 @@ public class MenuTests : GameTest
         Click("BuyWithCash");
         Assert.Equal(500, PlayerPrefs.GetInt("money"));
         Assert.Equal(7, PlayerPrefs.GetInt("Character_2(Clone)"));
-        Assert.Contains("Cash: 500 |", Screen);
+        Assert.Contains("Cash: 500 | Owned: 2/6", Screen);
+
+        // Centred again, the character bought with cash is still owned.
+        Assert.Null(Program.Command("drag", "-300"));
+        Wait(0.5f);
+        Assert.Null(Program.Command("drag", "300"));
+        Wait(0.5f);
+        Assert.Contains("buttons: Select, ExitShop", Screen);
+        Assert.Contains("centre Penguin (material Normal", Screen);
 
         Assert.Null(Program.Command("drag", "-300"));
         Wait(0.5f);

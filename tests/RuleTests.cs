@@ -1,6 +1,7 @@
 // The rules the jobs rest on: PlayData's saved values and mLevel's key maps.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -88,12 +89,25 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void GiftCountdownRunsAnHourFromTheStamp()
+    public void GiftCountdownRunsAnHourFromTheStampAndDatesStampedInOneLanguageReadInAnother()
     {
-        Assert.Contains(PlayData.GetRemainGiftTimeString(), new[] { "60:00", "59:59" });
-        PlayerPrefs.SetString("LastGiftTime", DateTime.Now.AddSeconds(-1000).ToString());
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("ko-KR");
+            Assert.Contains(PlayData.GetRemainGiftTimeString(), new[] { "60:00", "59:59" });
+            PlayData.SetLastAttendanceDate();
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Assert.Contains(PlayData.GetRemainGiftTimeString(), new[] { "60:00", "59:59" });
+            Assert.False(PlayData.IsFirstPlayOnToday());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+        PlayerPrefs.SetString("LastGiftTime", DateTime.Now.AddSeconds(-1000).ToString(CultureInfo.InvariantCulture));
         Assert.Contains(PlayData.GetRemainGiftTimeString(), new[] { "43:20", "43:19" });
-        PlayerPrefs.SetString("LastGiftTime", DateTime.Now.AddSeconds(-3595).ToString());
+        PlayerPrefs.SetString("LastGiftTime", DateTime.Now.AddSeconds(-3595).ToString(CultureInfo.InvariantCulture));
         Assert.Contains(PlayData.GetRemainGiftTimeString(), new[] { "00:05", "00:04" });
     }
 

@@ -35,6 +35,20 @@ public class RunTests : GameTest
     }
 
     [Fact]
+    public void ProgressCarriedFromEarlierRunsBringsTheFirstLetterToStepTen()
+    {
+        PlayedToday();
+        PlayData.SetBonusPassedLastGettingPosition(1000);
+        Load();
+        Click("Play");
+        while (!PlayData.GetAlphabet()[0] && CurrentStep < 20)
+        {
+            Step();
+        }
+        Assert.Equal(10, CurrentStep);
+    }
+
+    [Fact]
     public void DirectionKeysFollowTheFacingOfTheTile()
     {
         PlayedToday();

@@ -48,7 +48,8 @@ public class SceneTests : GameTest
         FadeScene fade = Find<FadeScene>();
         Assert.InRange(Private<float>(fade, "alpha"), 0.01f, 0.99f);
         Assert.True(Private<bool>(fade, "skip"));
-        Assert.Equal(new Vector2(-0.1f, -0.1f), Find<ScrollTerrain>().GetComponent<Renderer>().material.mainTextureOffset);
+        Material terrain = Find<ScrollTerrain>().GetComponent<Renderer>().material;
+        Vector2 offset = terrain.mainTextureOffset;
 
         GameObject popup = Find<mRateMyApp>().PopupRatingReward;
         Find<PopupManager>().AddPopup(new cPopup { Panel = popup });
@@ -60,6 +61,7 @@ public class SceneTests : GameTest
         Assert.NotEqual(sea, Find<WaveGenerator>().GetComponent<MeshFilter>().mesh.vertices);
         Assert.NotEqual(bodyShown, body.DefaultBody.activeSelf);
         Assert.NotEqual(coinTurn, coin.localEulerAngles.y);
+        Assert.True(terrain.mainTextureOffset.x < offset.x && terrain.mainTextureOffset.y < offset.y);
         Assert.Equal(Vector3.one, popup.transform.localScale);
     }
 

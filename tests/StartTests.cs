@@ -48,7 +48,7 @@ public class StartTests : GameTest
     public void ThirdDayQueuesTheNewCharacterPopupAfterTheDailyOneAndGivesPanda()
     {
         PlayerPrefs.SetInt("AttendanceCount", 2);
-        PlayerPrefs.SetString("LastAttendanceDate", DateTime.Now.AddDays(-1).ToString("yyyy/dd/MM"));
+        PlayerPrefs.SetString("LastAttendanceDate", DateTime.Now.AddDays(-1).ToString("yyyy/dd/MM", CultureInfo.InvariantCulture));
         Load();
         Assert.True(Shown("PopupDailyReward"));
         Assert.False(Shown("PopupNewCharacter"));
@@ -57,6 +57,9 @@ public class StartTests : GameTest
         Click("CloseDailyReward");
         Assert.False(Shown("PopupDailyReward"));
         Assert.Contains("[PopupNewCharacter] Title: New character unlocked! / Play on 3 days", Screen);
+
+        Load();
+        Assert.False(Shown("PopupDailyReward") || Shown("PopupNewCharacter"));
     }
 
     [Fact]
