@@ -6,8 +6,8 @@ public class AddCoins : MonoBehaviour {
 	void Awake () 
 	{
 
-		// A stored 0 counts as unset, so a balance spent down to 0 is reset to 5000 here.
-		if (PlayerPrefs.GetInt ("money", 0) == 0) {
+		// Only a save with no balance yet is seeded; a balance spent down to 0 stays 0.
+		if (!PlayerPrefs.HasKey ("money")) {
 			PlayerPrefs.SetInt ("money", 5000);		//유저의 코인 가져오기 값 5000
 		}
 	}

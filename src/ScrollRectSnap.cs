@@ -107,7 +107,7 @@ public class ScrollRectSnap : MonoBehaviour
 	}
 
 	//initial start (not each time screen started/activated)
-	private void Start()
+	private void Awake()
 	{
 		this.isLoaded = false;
 	}

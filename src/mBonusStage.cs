@@ -88,9 +88,8 @@ public class mBonusStage : MonoBehaviour
 	{
 		isPlay = true;
 		BonusBox.SetActive(true);
-		// Adds BoxRotateCount full turns to Y, e.g. 3 gives 1080 degrees; quaternion components
-		// are read here, not Euler angles.
-		Vector3 rotatePos = new Vector3(BonusBox.transform.localRotation.x, BonusBox.transform.localRotation.y + BoxRotateCount * 360f, BonusBox.transform.localRotation.z);
+		// Adds BoxRotateCount full turns to Y, e.g. 3 gives 1080 degrees.
+		Vector3 rotatePos = new Vector3(BonusBoxDefault.transform.localEulerAngles.x, BonusBoxDefault.transform.localEulerAngles.y + BoxRotateCount * 360f, BonusBoxDefault.transform.localEulerAngles.z);
 		// FastBeyond360 is required, otherwise DOTween would take the shortest path and a multiple
 		// of 360 would not spin at all.
 		BonusBoxDefault.transform.DOLocalRotate(rotatePos, BoxRotateDuration, RotateMode.FastBeyond360).SetEase(BoxRotateEasing).OnComplete(

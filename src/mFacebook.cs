@@ -263,7 +263,8 @@ public class mFacebook: MonoBehaviour
 		
 		if (www.isDone && www.error == null) {
 
-			Sprite image = Sprite.Create(www.texture, new Rect(0,0,www.texture.width, www.texture.height), new Vector2(0,0), 10f);
+			Texture2D texture = www.texture;
+			Sprite image = Sprite.Create(texture, new Rect(0,0,texture.width, texture.height), new Vector2(0,0), 10f);
 			
 			target.GetComponent<SpriteRenderer> ().sprite = image;
 			target.transform.localPosition = new Vector3 (-21f, 24.1f, 20.5f);

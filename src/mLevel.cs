@@ -52,13 +52,13 @@ public class mLevel : MonoBehaviour {
 		int[] _randomNums = new int[2];
 		if(mode == 1) {
 			// single gold tile
-			_randomNums[0] = UnityEngine.Random.Range(0, nofOfTile + 1);
+			_randomNums[0] = UnityEngine.Random.Range(0, nofOfTile);
 			_randomNums[1] = -1;
 		} else if(mode > 1) {
 			// Both side
 			_randomNums[0] = UnityEngine.Random.Range(0, nofOfTile / 2);
 			// The lower pick is below half and this one is at or above it, so the two never match.
-			_randomNums[1] = UnityEngine.Random.Range(nofOfTile / 2, nofOfTile + 1);
+			_randomNums[1] = UnityEngine.Random.Range(nofOfTile / 2, nofOfTile);
 		}
 
         for (int i = 0; i < nofOfTile; i++) {

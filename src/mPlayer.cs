@@ -146,11 +146,11 @@ public class mPlayer : MonoBehaviour
         // Left faces yaw 270, otherwise yaw 0.
         if (isLeft)
         {
-            transform.rotation = Quaternion.Euler(transform.rotation.x, 270.0f, transform.rotation.z);
+            transform.rotation = Quaternion.Euler(transform.eulerAngles.x, 270.0f, transform.eulerAngles.z);
         }
         else
         {
-            transform.rotation = Quaternion.Euler(transform.rotation.x, 0.0f, transform.rotation.z);
+            transform.rotation = Quaternion.Euler(transform.eulerAngles.x, 0.0f, transform.eulerAngles.z);
         }
     }
 

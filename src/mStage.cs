@@ -464,9 +464,9 @@ public class mStage : MonoBehaviour
             isLeft = !isLeft;
 
             if (isLeft) {
-                Player.transform.rotation = Quaternion.Euler(Player.transform.rotation.x, 270f, Player.transform.rotation.z);
+                Player.transform.rotation = Quaternion.Euler(Player.transform.eulerAngles.x, 270f, Player.transform.eulerAngles.z);
             } else {
-                Player.transform.rotation = Quaternion.Euler(Player.transform.rotation.x, 0, Player.transform.rotation.z);
+                Player.transform.rotation = Quaternion.Euler(Player.transform.eulerAngles.x, 0, Player.transform.eulerAngles.z);
 
             }
 
@@ -656,9 +656,9 @@ public class mStage : MonoBehaviour
             // steps toward. The player's rotation is set only once per stage.
             bool temp = targetScripts.GetDirection()[1];
             if (temp) {
-                Player.transform.rotation = Quaternion.Euler(Player.transform.rotation.x, 270f, Player.transform.rotation.z);
+                Player.transform.rotation = Quaternion.Euler(Player.transform.eulerAngles.x, 270f, Player.transform.eulerAngles.z);
             } else {
-                Player.transform.rotation = Quaternion.Euler(Player.transform.rotation.x, 0, Player.transform.rotation.z);
+                Player.transform.rotation = Quaternion.Euler(Player.transform.eulerAngles.x, 0, Player.transform.eulerAngles.z);
 
             }
             isInitPlayerRotation = true;
@@ -753,9 +753,9 @@ public class mStage : MonoBehaviour
         RefreshBestStepUI();
         RefreshCurGoldUI();
 
-        // Passing the death step here means the next run's bonus placement starts counting from
-        // where this run ended.
-        PlayData.SetBonusPassedLastGettingPosition(step);
+        // The key presses counted since the last reset, carried-over progress included, so the next
+        // run's bonus placement goes on from there.
+        PlayData.SetBonusPassedLastGettingPosition(BONUS_PASSED_LAST_GETTING_POSITION);
 
         Player.GetComponent<mPlayer>().isLeft = targetTile.GetComponent<mTile>().IsDirLeft;
 

@@ -182,7 +182,8 @@ public class mTile : MonoBehaviour {
 		if(www.isDone && www.error == null )
 		{
 			GameObject thumb 	= transform.FindChild("FriendObject").FindChild("Thumb").gameObject;
-			Sprite image 		= Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0), 10);
+			Texture2D texture	= www.texture;
+			Sprite image 		= Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0), 10);
 			
 			thumb.GetComponent<SpriteRenderer>().sprite = image;
 		}

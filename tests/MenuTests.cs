@@ -1,4 +1,5 @@
 // Jobs 11 and 12: the settings panel and the character shop carousel.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -53,6 +54,12 @@ public class MenuTests : GameTest
         Assert.Contains("centre Chick (material Normal", screen);
         Assert.Contains("Select", screen);
 
+        // Shown again, the carousel keeps its characters and spawns none twice.
+        ScrollRectSnap snap = Find<ScrollRectSnap>();
+        snap.gameObject.SetActive(false);
+        snap.gameObject.SetActive(true);
+        Assert.Equal(6, snap.panel.Cast<Transform>().Count());
+
         Assert.Null(Program.Command("drag", "-300"));
         Wait(0.5f);
         screen = Screen;
@@ -77,16 +84,16 @@ public class MenuTests : GameTest
     public void ShopBuysWithCashAndRefusesWhatTheCashOrGoldCannotPayThenExitReloads()
     {
         PlayedToday();
-        PlayerPrefs.SetInt("money", 1500);
+        PlayerPrefs.SetInt("money", 1000);
         Load();
         Click("Shop");
         Assert.Null(Program.Command("drag", "-300"));
         Wait(0.5f);
         Assert.Contains("CashPrice: 1000", Screen);
         Click("BuyWithCash");
-        Assert.Equal(500, PlayerPrefs.GetInt("money"));
+        Assert.Equal(0, PlayerPrefs.GetInt("money"));
         Assert.Equal(7, PlayerPrefs.GetInt("Character_2(Clone)"));
-        Assert.Contains("Cash: 500 | Owned: 2/6", Screen);
+        Assert.Contains("Cash: 0 | Owned: 2/6", Screen);
 
         // Centred again, the character bought with cash is still owned.
         Assert.Null(Program.Command("drag", "-300"));
@@ -99,8 +106,8 @@ public class MenuTests : GameTest
         Assert.Null(Program.Command("drag", "-300"));
         Wait(0.5f);
         Click("BuyWithCash");
-        Assert.Equal(500, PlayerPrefs.GetInt("money"));
-        Assert.Contains("Cash: 500 (red)", Screen);
+        Assert.Equal(0, PlayerPrefs.GetInt("money"));
+        Assert.Contains("Cash: 0 (red)", Screen);
         Click("BuyWithGold");
         Click("ConfirmBuy");
         Assert.False(PlayData.IsHaveChr(3));
@@ -113,6 +120,8 @@ public class MenuTests : GameTest
         Click("ExitShop");
         Assert.NotSame(shop, Find<UiManager>());
         Assert.True(Shown("PanelReady"));
+        // Cash spent down to 0 is not seeded again at the reload.
+        Assert.Equal(0, PlayerPrefs.GetInt("money"));
         Assert.Contains("centre Robot (material Hidden", robot);
     }
 }

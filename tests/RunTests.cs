@@ -35,7 +35,7 @@ public class RunTests : GameTest
     }
 
     [Fact]
-    public void ProgressCarriedFromEarlierRunsBringsTheFirstLetterToStepTen()
+    public void ProgressCarriedFromEarlierRunsBringsTheFirstLetterToStepTenAndDyingAddsThisRunsPresses()
     {
         PlayedToday();
         PlayData.SetBonusPassedLastGettingPosition(1000);
@@ -46,6 +46,10 @@ public class RunTests : GameTest
             Step();
         }
         Assert.Equal(10, CurrentStep);
+
+        // Dying saves every key press on top of the carried progress, not this run's step.
+        Step(false);
+        Assert.Equal(1010, PlayData.GetBonusPassedLastGettingPosition());
     }
 
     [Fact]

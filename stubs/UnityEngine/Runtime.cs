@@ -137,6 +137,7 @@ namespace UnityEngine
             File.WriteAllText(loadedFrom, JsonSerializer.Serialize(values));
         }
 
+        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value);
