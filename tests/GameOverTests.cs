@@ -1,4 +1,4 @@
-// Jobs 5, 6 and 7: the game-over screen, the hourly gift and the bonus stage; milestones given once.
+// The game-over screen, the hourly gift and the bonus stage; milestones given once.
 using System;
 using System.Globalization;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 11 and 12: the settings panel and the character shop carousel.
+// The settings panel and the character shop carousel.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

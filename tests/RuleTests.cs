@@ -1,4 +1,4 @@
-// The rules the jobs rest on: PlayData's saved values and mLevel's key maps.
+// The rules under the game: PlayData's saved values and mLevel's key maps.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

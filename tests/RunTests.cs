@@ -1,4 +1,4 @@
-// Jobs 3, 4, 9, 10 and 13: a run, its end, pause, auto play and home; and the ways a run ends.
+// A run, its end, pause, auto play and home; and the ways a run ends.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 18 to 22: localization, the Play scene's effects, the grid shop scene and the demo scene.
+// Localization, the Play scene's effects, the grid shop scene and the demo scene.
 using System.IO;
 using System.Linq;
 using SmartLocalization;

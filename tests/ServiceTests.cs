@@ -1,4 +1,4 @@
-// Jobs 14 to 17: game service, Facebook, in-app purchase and the review reward. The stand-ins keep
+// The game service, Facebook, in-app purchase and the review reward. The stand-ins keep
 // their state for the whole process, so each test brings them to a known state first.
 using Facebook.Unity;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 1, 2 and 8: the Play scene's start, the daily attendance and the popups shown in turn.
+// The Play scene's start, the daily attendance and the popups shown in turn.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
