@@ -266,18 +266,18 @@ public class ScrollRectSnap : MonoBehaviour
 					txtCondition.text = cond;
 
 					var id = characterData.id;					//캐릭터의 id
-					var isCtainly = false;						//보유 여부
+					var isMine = false;						//보유 여부
 					foreach (var chr in chrs)
 					{
 						if (chr == id)
 						{
-							isCtainly = true;					//보유한 캐릭터 목록에 id가 있으면 보유
+							isMine = true;					//보유한 캐릭터 목록에 id가 있으면 보유
 							break;
 						}
 					}
 
 					//무료버튼
-					if (isCtainly)
+					if (isMine)
 					{
 						this.btnFree.SetActive(true);
 						this.btnPrice.SetActive(false);

@@ -178,8 +178,8 @@ public class mLevel : MonoBehaviour {
 	}
 
 	public int GetEndTileCol() {
-		GameObject _startTile = GetEndTile();	
-		mTile _cmptTile = _startTile.GetComponent<mTile>();
+		GameObject _endTile = GetEndTile();	
+		mTile _cmptTile = _endTile.GetComponent<mTile>();
 		int _colNum = _cmptTile.GetColumnNumber();
 		return _colNum;
 	}

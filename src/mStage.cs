@@ -255,10 +255,10 @@ public class mStage : MonoBehaviour
                 int count = LevelPrefabs[i].Levels.GetLength(0);
                 for (int j=0;j<count;j++)
                 {
-                    mLevel aaa = LevelPrefabs[i].Levels[j].GetComponent<mLevel>();
-                    int size = aaa.Tiles.GetLength(0);
+                    mLevel level = LevelPrefabs[i].Levels[j].GetComponent<mLevel>();
+                    int size = level.Tiles.GetLength(0);
                     for (int k = 0; k < size; k++) {
-                        aaa.Tiles[k].GetComponent<mTile>().SetPlate(new GameObject[] { BasicPlate, TurnPlate });
+                        level.Tiles[k].GetComponent<mTile>().SetPlate(new GameObject[] { BasicPlate, TurnPlate });
                     }
                 }
             }
