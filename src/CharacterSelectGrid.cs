@@ -47,7 +47,7 @@ public class CharacterSelectGrid : MonoBehaviour {
 			row = i / 3;			//캐릭터별 번호 생성
 
 			//Create Model
-			GameObject Player = Instantiate(CharacterList[i]) as GameObject;		//모델의 복제본을 생성(모델 개수만큼 출력!!!)
+			GameObject Player = Instantiate(CharacterList[i]);		//모델의 복제본을 생성(모델 개수만큼 출력!!!)
 			// Shop copies keep only their visuals. Destroy takes effect at the end of the frame,
 			// not at once.
 			Destroy(Player.GetComponent<mPlayer>());						//캐릭터 컨트롤 삭제
@@ -60,7 +60,7 @@ public class CharacterSelectGrid : MonoBehaviour {
 			Player.transform.rotation = Quaternion.Euler(0,200,0);			//y축으로 200도 회전
 			Player.transform.FindChild("Body").gameObject.GetComponent<MeshRenderer>().shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;	//생성된 모델(Body)의 Mesh Renderer(그림자 끄기) 컴포넌트
 
-			GameObject Plate = Instantiate(PlateForShop) as GameObject;	//판 복제본 생성
+			GameObject Plate = Instantiate(PlateForShop);	//판 복제본 생성
 			Plate.transform.SetParent(Player.transform);				//판을 생성된 모델의 자식으로 지정
 			Plate.transform.localPosition = new Vector3(-10,-2,20);		//판 좌표값을 수정!!(x,y,z를 -10,-2,20으로)
 

@@ -245,7 +245,7 @@ public class mFacebook: MonoBehaviour
 
 	void MakeFriend (cFriend friend)
 	{
-		GameObject friendObj = Instantiate (FriendPrefab) as GameObject;
+		GameObject friendObj = Instantiate (FriendPrefab);
 		friendObj.name = "Friend_" + friend.Name;
 		friendObj.transform.SetParent (FriendObjectList.transform, false);
 		GameObject thumb = friendObj.transform.FindChild ("Thumb").gameObject;

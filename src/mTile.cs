@@ -68,8 +68,8 @@ public class mTile : MonoBehaviour {
 		TurnPlate 	= Plates.GetValue(1) as GameObject;
 
 		//Instantiate them.
-		GameObject movePlateObj 	= (GameObject)Instantiate (BasicPlate);
-		GameObject turnPlateObj 	= (GameObject)Instantiate (TurnPlate);
+		GameObject movePlateObj 	= Instantiate (BasicPlate);
+		GameObject turnPlateObj 	= Instantiate (TurnPlate);
 
 		//Change names.
 		movePlateObj.name 	= "MovePlate";
@@ -194,7 +194,7 @@ public class mTile : MonoBehaviour {
 	{
 		//Make chr object.
 		GameObject chrPrefab = Resources.Load("Prefab/Global/Chr") as GameObject;
-		GameObject chr = (GameObject)Instantiate(chrPrefab);
+		GameObject chr = Instantiate(chrPrefab);
 
 		//SetParent, scale and local position.
 		chr.transform.SetParent (transform, false);
@@ -221,7 +221,7 @@ public class mTile : MonoBehaviour {
 	//Make gold object.
 	public void MakeGold() 
 	{
-		GameObject bonus = (GameObject)Instantiate(GoldPrefab);
+		GameObject bonus = Instantiate(GoldPrefab);
 		
 		//Move bonus object to this tile.
 		bonus.transform.SetParent (transform, false);
@@ -282,7 +282,7 @@ public class mTile : MonoBehaviour {
 		
 		if (bonusPrefab != null) {
 			
-			GameObject bonus = (GameObject)Instantiate (bonusPrefab);
+			GameObject bonus = Instantiate (bonusPrefab);
 			
 			//Move bonus object to this tile.
 			bonus.transform.SetParent (transform, false);
