@@ -112,7 +112,7 @@ public class mStage : MonoBehaviour
     private int initLevelCount = 3;
 
     public int OnStepRecoveryPercent = 30; //게이지 증가할 때 maxGauge 기준 퍼센트
-    private int gaugeCount = 5000;
+    private int gaugeCount = maxActionGaugeTime;
     private float ActionGaugeReduceValue = 1500f;
 
     private bool IS_AUTO_PLAY = false;
