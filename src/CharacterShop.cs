@@ -15,7 +15,7 @@ public class CharacterShop : MonoBehaviour
 	{		
 		// Only enabled cameras are listed, so ShopCamera must be active when Start runs.
 		var arr = new Camera[Camera.allCamerasCount];
-		var count = Camera.GetAllCameras (arr);
+		Camera.GetAllCameras (arr);
 		for(int i=0; i<arr.GetLength(0); i++)
 		{			
 			// If several cameras share this name, the last one in the array wins.

@@ -126,8 +126,6 @@ public class ScrollRectSnap : MonoBehaviour
 
 		//Collection data from database for player
 		var chrs = PlayData.GetChrStoreData();
-		var maxCnt = chrs.Count;
-		var count = 0;
 
 		print("Stored Character Count: " + chrs.Count);
 

@@ -83,11 +83,7 @@ public class mGameOver : MonoBehaviour
 
 		var pChrList = PlayData.GetChrStoreData ();
 
-		int lastStep = PlayData.GetLastStep ();
-
-		int oldBestStep = PlayData.GetBestStepLast ();
 		int newBestStep = PlayData.GetBestStep ();
-		int oldTotalStep = PlayData.GetTotalStepLast();
 		int newTotalStep = PlayData.GetTotalStep();
 		
 		int increased = 0;

@@ -249,7 +249,6 @@ public class mStage : MonoBehaviour
         KeyIsTurn   = new List<bool>();
         TileDirection = new List<bool>();
 
-        int lvSize = LevelPrefabs.Count;
         {
             for (int i = 0; i < LevelPrefabs.Count;i++) {
                 int count = LevelPrefabs[i].Levels.GetLength(0);
@@ -573,8 +572,6 @@ public class mStage : MonoBehaviour
 
             Vector3 prevTargetTilePos = prevScript.Tiles[17].transform.position;
             Vector3 curStartTilePos   = targetScripts.Tiles[0].transform.position;
-
-            float len =  Vector3.Distance( prevTargetTilePos, curStartTilePos);
 
             Vector3 diffVector = curStartTilePos;
             diffVector.x += colSize;//배경 나오는 위치
