@@ -235,8 +235,8 @@ public class mStage : MonoBehaviour
 
     public void SetPlate(GameObject[] Plates)
     {
-        BasicPlate = Plates.GetValue(0) as GameObject;
-        TurnPlate = Plates.GetValue(1) as GameObject;
+        BasicPlate = Plates[0];
+        TurnPlate = Plates[1];
     }
 
     private void initStage()

@@ -64,8 +64,8 @@ public class mTile : MonoBehaviour {
 		childPosition.y = 0;
 
 		//Find for plate on prefabs.
-		BasicPlate 	= Plates.GetValue(0) as GameObject;
-		TurnPlate 	= Plates.GetValue(1) as GameObject;
+		BasicPlate 	= Plates[0];
+		TurnPlate 	= Plates[1];
 
 		//Instantiate them.
 		GameObject movePlateObj 	= Instantiate (BasicPlate);
